@@ -69,7 +69,7 @@ namespace SetupAction {
 
 					// We have to Retrieve the data from the Ini file that is stored in the sourcedir along with the MDB File.
 					// We don't know the location of the file, so we will have to retrieve the path to that file so we can load it directly.
-					string iniFile = Path.GetDirectoryName(databaseFile) + @"\setup.ini";
+					string iniFile = Path.Combine(Path.GetDirectoryName(databaseFile), "setup.ini");
 
 					// Read the Contents of the INI FILE
 			        Ini.IniFile Ini = new Ini.IniFile(iniFile);

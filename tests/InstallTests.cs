@@ -55,6 +55,24 @@ namespace SetupAction.Tests {
 		}
 
 		[Fact]
+		public void MultiAffiliate_StampsAffiliateSectionOfSetupIni() {
+			string config = Path.Combine(app, "App.exe.config");
+			File.WriteAllText(config, Config);
+			File.WriteAllText(Path.Combine(folder, "setup.ini"), "[Other]\nAffiliateID=9\n[affiliate]\nAffiliateType = Partner\naffiliateid=77\n");
+			Assert.Empty(Install(app, "Setup.msi"));
+			Assert.Equal(Config.Replace("value=\"\"", "value=\"Partner\"").Replace("value=\"0\"", "value=\"77\""), File.ReadAllText(config));
+		}
+
+		[Fact]
+		public void MultiAffiliate_WithoutAffiliateID_LeavesConfigUnchanged() {
+			string config = Path.Combine(app, "App.exe.config");
+			File.WriteAllText(config, Config);
+			File.WriteAllText(Path.Combine(folder, "setup.ini"), "[Affiliate]\nAffiliateType=Partner\n");
+			Assert.Empty(Install(app, "Setup.msi"));
+			Assert.Equal(Config, File.ReadAllText(config));
+		}
+
+		[Fact]
 		public void MissingInstallFolder_ShowsSetupNotice() {
 			Assert.Equal(new[] { "Setup Notice" }, Install(Path.Combine(folder, "missing"), "Acme42.msi"));
 		}
