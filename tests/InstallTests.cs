@@ -10,10 +10,13 @@ namespace SetupAction.Tests {
 		private const string Config = "<appSettings>\n\t<add key=\"AffiliateType\"\tvalue=\"\" />\n\t<add key=\"AffiliateID\"\tvalue=\"0\" />\n</appSettings>\n";
 		private readonly string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
 		private readonly string app;
+		private readonly string config;
 
 		public InstallTests() {
 			app = Path.Combine(folder, "app");
 			Directory.CreateDirectory(app);
+			config = Path.Combine(app, "App.exe.config");
+			File.WriteAllText(config, Config);
 		}
 
 		public void Dispose() {
@@ -39,25 +42,20 @@ namespace SetupAction.Tests {
 
 		[Fact]
 		public void SingleAffiliate_StampsDatabaseNameIntoTheConfig() {
-			string config = Path.Combine(app, "App.exe.config");
-			File.WriteAllText(config, Config);
 			Assert.Empty(Install(app, "Acme42.msi"));
 			Assert.Equal(Config.Replace("value=\"0\"", "value=\"Acme42\""), File.ReadAllText(config));
 		}
 
 		[Fact]
 		public void SingleAffiliate_TwoConfigs_LeavesBothUnchanged() {
-			File.WriteAllText(Path.Combine(app, "App.exe.config"), Config);
 			File.WriteAllText(Path.Combine(app, "Other.config"), Config);
 			Assert.Empty(Install(app, "Acme42.msi"));
-			Assert.Equal(Config, File.ReadAllText(Path.Combine(app, "App.exe.config")));
+			Assert.Equal(Config, File.ReadAllText(config));
 			Assert.Equal(Config, File.ReadAllText(Path.Combine(app, "Other.config")));
 		}
 
 		[Fact]
 		public void MultiAffiliate_StampsAffiliateSectionOfSetupIni() {
-			string config = Path.Combine(app, "App.exe.config");
-			File.WriteAllText(config, Config);
 			File.WriteAllText(Path.Combine(folder, "setup.ini"), "[Other]\nAffiliateID=9\n[affiliate]\nAffiliateType = Partner\naffiliateid=77\n");
 			Assert.Empty(Install(app, "Setup.msi"));
 			Assert.Equal(Config.Replace("value=\"\"", "value=\"Partner\"").Replace("value=\"0\"", "value=\"77\""), File.ReadAllText(config));
@@ -65,8 +63,6 @@ namespace SetupAction.Tests {
 
 		[Fact]
 		public void MultiAffiliate_WithoutAffiliateID_LeavesConfigUnchanged() {
-			string config = Path.Combine(app, "App.exe.config");
-			File.WriteAllText(config, Config);
 			File.WriteAllText(Path.Combine(folder, "setup.ini"), "[Affiliate]\nAffiliateType=Partner\n");
 			Assert.Empty(Install(app, "Setup.msi"));
 			Assert.Equal(Config, File.ReadAllText(config));
