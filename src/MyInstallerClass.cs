@@ -41,13 +41,13 @@ namespace SetupAction {
 					
 					// SINGLE Affiliate install...
 					// Just grab the name of the CONFIG file.  We don't know the name ahead of time.
-					string[] installFiles = Directory.GetFiles(@installFolder,"*.config");
+					string[] installFiles = Directory.GetFiles(installFolder,"*.config");
 
 					// We should only have ONE file here!
 					if ( installFiles.Length==1 ) {
 
 						// Read in the Content of the Config File
-						string tmpFile = @installFiles[0];
+						string tmpFile = installFiles[0];
 						StreamReader sr = File.OpenText(tmpFile);
 						string fileContents = sr.ReadToEnd();
 						sr.Close();
@@ -83,13 +83,13 @@ namespace SetupAction {
 						
 						// Extract the names of the CONFIG files in the Installation directory.
 						// This way we can handle changes in the name.
-						string[] installFiles = Directory.GetFiles(@installFolder,"*.config");
+						string[] installFiles = Directory.GetFiles(installFolder,"*.config");
 						
 						// We should only have ONE file here!
 						if ( installFiles.Length==1 ) {
 							
 							// Read in the Content of the Config File
-							string tmpFile = @installFiles[0];
+							string tmpFile = installFiles[0];
 							StreamReader sr = File.OpenText(tmpFile);
 							string fileContents = sr.ReadToEnd();
 							sr.Close();
