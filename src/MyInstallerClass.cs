@@ -47,8 +47,8 @@ namespace SetupAction {
 					if ( installFiles.Length==1 ) {
 
 						// Read in the Content of the Config File
-						string tmpFile = installFiles[0];
-						StreamReader sr = File.OpenText(tmpFile);
+						string configFile = installFiles[0];
+						StreamReader sr = File.OpenText(configFile);
 						string fileContents = sr.ReadToEnd();
 						sr.Close();
 						
@@ -57,7 +57,7 @@ namespace SetupAction {
 						
 						// Write the content back to the Config File.
 						// Write to the Output File.
-						StreamWriter outputFile = new StreamWriter(tmpFile,false);
+						StreamWriter outputFile = new StreamWriter(configFile,false);
 						outputFile.Write(fileContents);
 						outputFile.Close();
 
@@ -89,8 +89,8 @@ namespace SetupAction {
 						if ( installFiles.Length==1 ) {
 							
 							// Read in the Content of the Config File
-							string tmpFile = installFiles[0];
-							StreamReader sr = File.OpenText(tmpFile);
+							string configFile = installFiles[0];
+							StreamReader sr = File.OpenText(configFile);
 							string fileContents = sr.ReadToEnd();
 							sr.Close();
 
@@ -102,7 +102,7 @@ namespace SetupAction {
 						
 							// Write the content back to the Config File.
 							// Write to the Output File.
-							StreamWriter outputFile = new StreamWriter(tmpFile,false);
+							StreamWriter outputFile = new StreamWriter(configFile,false);
 							outputFile.Write(fileContents);
 							outputFile.Close();
 						}
